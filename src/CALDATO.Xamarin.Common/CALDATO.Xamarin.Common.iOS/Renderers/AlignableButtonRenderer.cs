@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Platform.iOS.ExportRenderer(typeof(CALDATO.Xamarin.Common.Xamarin.AlignableButton), typeof(CALDATO.Xamarin.Common.iOS.Renderers.AlignableButtonRenderer))]
+
 namespace CALDATO.Xamarin.Common.iOS.Renderers
 {
     using global::Xamarin.Forms;

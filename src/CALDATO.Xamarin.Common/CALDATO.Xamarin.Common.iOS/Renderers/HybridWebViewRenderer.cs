@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Platform.iOS.ExportRenderer(typeof(CALDATO.Xamarin.Common.Xamarin.HybridWebView), typeof(CALDATO.Xamarin.Common.iOS.Renderers.HybridWebViewRenderer))]
+
 namespace CALDATO.Xamarin.Common.iOS.Renderers
 {
   using System;

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Platform.iOS.ExportRenderer(typeof(CALDATO.Xamarin.Common.Helpers.AVScannerView), typeof(CALDATO.Xamarin.Common.iOS.Renderers.ScannerRenderer))]
+
 namespace CALDATO.Xamarin.Common.iOS.Renderers
 {
   using System;

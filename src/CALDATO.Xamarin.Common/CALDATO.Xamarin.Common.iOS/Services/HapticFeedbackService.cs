@@ -1,8 +1,9 @@
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Xamarin.Common.iOS.Services.HapticFeedbackService))]
+
 namespace CALDATO.Xamarin.Common.iOS.Services
 {
   using System.Threading.Tasks;
   using AudioToolbox;
-  using global::Xamarin.Essentials;
   using CALDATO.Xamarin.Common.Services;
 
   public class HapticFeedbackService: IHapticFeedbackService

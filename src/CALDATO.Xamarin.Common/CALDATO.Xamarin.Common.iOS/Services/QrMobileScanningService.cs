@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Xamarin.Common.iOS.Services.QrMobileScanningService))]
+
 namespace CALDATO.Xamarin.Common.iOS.Services
 {
   using System.Linq;

@@ -1,9 +1,10 @@
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Xamarin.Common.iOS.Services.SharedSecureStorageService))]
+
 namespace CALDATO.Xamarin.Common.iOS.Services
 {
   using System;
   using Security;
   using Foundation;
-  using global::Xamarin.Essentials;
   using CALDATO.Xamarin.Common.Services;
   using System.Threading.Tasks;
 

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Xamarin.Common.iOS.Services.SkipBackupService))]
+
 namespace CALDATO.Xamarin.Common.iOS.Services
 {
   using Foundation;
