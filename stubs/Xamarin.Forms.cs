@@ -91,13 +91,15 @@ namespace Xamarin.Forms
     // The first registered class that implements T, created once.
     public static T Get<T>() where T : class
     {
-      var implementor = Registrar.Find<DependencyAttribute>().Select(a => a.Implementor).FirstOrDefault(typeof(T).IsAssignableFrom);
-      if (implementor == null)
-        return null;
       lock (_instances)
       {
-        if (!_instances.TryGetValue(implementor, out var instance))
-          _instances[implementor] = instance = Activator.CreateInstance(implementor);
+        if (!_instances.TryGetValue(typeof(T), out var instance))
+        {
+          var implementor = Registrar.Find<DependencyAttribute>().Select(a => a.Implementor).FirstOrDefault(typeof(T).IsAssignableFrom);
+          if (implementor == null)
+            return null;
+          _instances[typeof(T)] = instance = Activator.CreateInstance(implementor);
+        }
         return (T)instance;
       }
     }
