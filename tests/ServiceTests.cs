@@ -74,6 +74,8 @@ namespace Tests
       await storage.SetAsync("group.a", "key", "three");
       await storage.SetAsync("group.a", "key", "");
       Assert.Null(await storage.GetAsync("group.a", "key"));
+      await storage.SetAsync("group.a", "key", null);
+      Assert.Null(await storage.GetAsync("group.a", "key"));
 
       await storage.SetAsync("group.b", "key", "b");
       await storage.SetAsync("group.c", "key", "c");

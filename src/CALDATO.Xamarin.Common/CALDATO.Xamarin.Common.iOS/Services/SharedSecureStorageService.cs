@@ -72,10 +72,11 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           else
           {
             // Remove record since the value no longer exists to be cleared
-            if (!string.IsNullOrEmpty(ValueForKey(accessGroup, key)))
+            if (ValueForKey(accessGroup, key) != null)
             {
               RemoveRecord(existingRecord);
             }
+            return Task.CompletedTask;
           }
         }
 
