@@ -10,13 +10,10 @@ namespace CALDATO.Xamarin.Common.iOS
   {
     private static IFileService _fileService = null;
 
-    //
-    // summary:
-    //     Init the platform. Must be called on startup.
-    // 
-    // param name="app":
-    // summary:
-    //     An application object, not directly used but called to get the entry asssembdly.
+    /// <summary>
+    /// Init the platform. Must be called on startup.
+    /// </summary>
+    /// <param name="app">An application object, not directly used but called to get the entry assembly.</param>
     public static void Init(object app)
     {
       ScannerRenderer.Init();
