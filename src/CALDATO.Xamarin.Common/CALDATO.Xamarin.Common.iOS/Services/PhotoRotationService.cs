@@ -47,7 +47,7 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           break;
 
         case UIImageOrientation.UpMirrored: //EXIF = 2
-          transform = CGAffineTransform.MakeTranslation(imageSize.Width, (nfloat)0.0);
+          transform = CGAffineTransform.MakeTranslation(imageSize.Width, 0);
           transform = CGAffineTransform.Scale(transform, -1.0f, 1.0f);
           break;
 
@@ -57,7 +57,7 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           break;
 
         case UIImageOrientation.DownMirrored: //EXIF = 4
-          transform = CGAffineTransform.MakeTranslation((nfloat)0.0, imageSize.Height);
+          transform = CGAffineTransform.MakeTranslation(0, imageSize.Height);
           transform = CGAffineTransform.Scale(transform, 1.0f, -1.0f);
           break;
 
@@ -65,8 +65,8 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           boundHeight = bounds.Height;
           bounds.Height = bounds.Width;
           bounds.Width = boundHeight;
-          transform = CGAffineTransform.MakeTranslation((nfloat)0.0, imageSize.Width);
-          transform = CGAffineTransform.Rotate(transform, (nfloat)3.0f * (nfloat)Math.PI / (nfloat)2.0f);
+          transform = CGAffineTransform.MakeTranslation(0, imageSize.Width);
+          transform = CGAffineTransform.Rotate(transform, 3 * (nfloat)Math.PI / 2);
           break;
 
         case UIImageOrientation.LeftMirrored: //EXIF = 5
@@ -75,15 +75,15 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           bounds.Width = boundHeight;
           transform = CGAffineTransform.MakeTranslation(imageSize.Height, imageSize.Width);
           transform = CGAffineTransform.Scale(transform, -1.0f, 1.0f);
-          transform = CGAffineTransform.Rotate(transform, (nfloat)3.0f * (nfloat)Math.PI / (nfloat)2.0f);
+          transform = CGAffineTransform.Rotate(transform, 3 * (nfloat)Math.PI / 2);
           break;
 
         case UIImageOrientation.Right: //EXIF = 6
           boundHeight = bounds.Height;
           bounds.Height = bounds.Width;
           bounds.Width = boundHeight;
-          transform = CGAffineTransform.MakeTranslation(imageSize.Height, (nfloat)0.0);
-          transform = CGAffineTransform.Rotate(transform, (nfloat)Math.PI / (nfloat)2.0);
+          transform = CGAffineTransform.MakeTranslation(imageSize.Height, 0);
+          transform = CGAffineTransform.Rotate(transform, (nfloat)Math.PI / 2);
           break;
 
         case UIImageOrientation.RightMirrored: //EXIF = 7
@@ -91,7 +91,7 @@ namespace CALDATO.Xamarin.Common.iOS.Services
           bounds.Height = bounds.Width;
           bounds.Width = boundHeight;
           transform = CGAffineTransform.MakeScale(-1.0f, 1.0f);
-          transform = CGAffineTransform.Rotate(transform, (nfloat)Math.PI / (nfloat)2.0);
+          transform = CGAffineTransform.Rotate(transform, (nfloat)Math.PI / 2);
           break;
       }
 
